@@ -261,6 +261,7 @@ namespace SalCDK
             }
             indexOfSpace = 0;
             indexOfBreakSpot = 0;
+            endOfString = false;
           }
           else
           {
