@@ -2,7 +2,7 @@ using SalCDK;
 
 namespace Example
 {
-  //** Builds a small outline and saves it to the path given as the first argument.
+  //** Builds a small outline and saves it to the path given as the first argument; a second argument "dynalib" saves it as a dynalib.
   class Program
   {
     static void Main(string[] args)
@@ -28,7 +28,7 @@ namespace Example
       counter.AddFunction(increment);
       file.AddClass(counter);
 
-      file.Save(args[0]);
+      file.Save(args[0], args.Length > 1 && args[1] == "dynalib");
     }
   }
 }

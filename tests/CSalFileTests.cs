@@ -9,9 +9,14 @@ namespace SalCDK.Tests
   //** All tests save through CSalFile, whose dynalib state is static: they stay in this one class, so xunit runs them one at a time.
   public class CSalFileTests
   {
+    private static string TempApl()
+    {
+      return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".apl");
+    }
+
     private static string Saved(CSalFile file)
     {
-      string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".apl");
+      string path = TempApl();
       file.Save(path);
       return File.ReadAllText(path);
     }
@@ -129,6 +134,32 @@ namespace SalCDK.Tests
       Assert.StartsWith(Block(".head 0 +  Application Description: Unify SQLWindows", "Standard Application Template"), empty);
       Assert.Contains(Block(".head 1 -  Libraries", ".head 1 +  Global Declarations"), empty);
       Assert.Contains(Block(".head 2 -  Internal Functions", ".head 2 -  Named Menus", ".head 2 -  Class Definitions"), empty);
+    }
+
+    [Fact]
+    public void SaveAsDynalibExportsGlobalFunctionsAndStartsTeamDeveloper()
+    {
+      CSalClass salClass = new CSalClass("cCounter");
+      salClass.AddFunction(new CSalFunction("Increment", null));
+      CSalFile file = new CSalFile();
+      file.AddFunction(new CSalFunction("Greet", null));
+      file.AddClass(salClass);
+      string path = TempApl();
+      string apd = Path.ChangeExtension(path, ".apd");
+
+      file.Save(path, true);
+
+      string saved = File.ReadAllText(path);
+      Assert.Contains(".head 3 +  Function: Greet   ! __exported" + Environment.NewLine, saved);
+      Assert.Contains(".head 5 +  Function: Increment" + Environment.NewLine, saved);
+      //** Team Developer runs on its own: wait up to five seconds for the .apd it writes.
+      string exported = null;
+      for (int i = 0; i < 50 && exported != "Greet" + Environment.NewLine; i++)
+      {
+        System.Threading.Thread.Sleep(100);
+        exported = File.Exists(apd) ? File.ReadAllText(apd) : null;
+      }
+      Assert.Equal("Greet" + Environment.NewLine, exported);
     }
 
     [Fact]
