@@ -55,7 +55,7 @@ namespace SalCDK
       {
         if (ex is CSalException)
         {
-          throw (CSalException)ex;
+          throw ex;
         }
         CSalException CDKex = new CSalException(ex, "Error adding line of code to list for function " + m_funcName + ".");
         CDKex.SourceClass = "CSalFunction";
@@ -208,7 +208,7 @@ namespace SalCDK
       {
         if (ex is CSalException)
         {
-          throw (CSalException)ex;
+          throw ex;
         }
         CSalException CDKex = new CSalException(ex, "Error writing function " + m_funcName + " to .apl file.");
         CDKex.SourceClass = "CSalFunction";

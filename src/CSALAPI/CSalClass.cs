@@ -144,7 +144,7 @@ namespace SalCDK
             {
                 if (e is CSalException)
                 {
-                    throw (CSalException)e;
+                    throw e;
 
                 }
                 else

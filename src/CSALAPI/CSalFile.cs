@@ -117,7 +117,7 @@ namespace SalCDK
             {
                 if (e is CSalException)
                 {
-                    throw (CSalException)e;
+                    throw e;
                 }
                 else
                 {
@@ -595,7 +595,7 @@ namespace SalCDK
             {
                 if (e is CSalException)
                 {
-                    throw (CSalException)e;
+                    throw e;
 
                 }
                 else
