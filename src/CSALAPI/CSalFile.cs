@@ -582,7 +582,7 @@ namespace SalCDK
                     writer.WriteLine(".head 2 +  Class Definitions");
                     foreach (CSalClass sc in myClasses)
                     {
-                        sc.Save(myWriter, 3);
+                        sc.Save(writer, 3);
                     }
                 }
                 else
