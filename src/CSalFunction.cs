@@ -48,8 +48,7 @@ namespace SalCDK
         {
           BreakupLineOfCode(ref pLineOfCode);
         }
-        LineOfCode newLine = new LineOfCode(pLineOfCode, pLevel);
-        m_lines.Add(newLine);
+        m_lines.Add(new LineOfCode(pLineOfCode, pLevel));
       }
       catch (System.Exception ex)
       {
